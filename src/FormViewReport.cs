@@ -504,6 +504,11 @@ namespace testcynotix1
             pt.Start(this.richTextBox1.Text, head);
         }
 
+        private void closeToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
         private void treeView1_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             // only files contain report data

@@ -1,0 +1,59 @@
+/*
+ * Prints a text under a heading, page after page, on the printer the user picks. Each page starts
+ * with the heading and its page number, followed by as many lines of the text as fit.
+ */
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Windows.Forms;
+
+namespace testcynotix1
+{
+    public class PrintText : PrintDocument
+    {
+        private string[] Lines;
+        private string Heading;
+        private int NextLine;
+        private int Page;
+
+        public void Start(string text, string heading)
+        {
+            Lines = text.Split('\n');
+            Heading = heading;
+            DocumentName = heading;
+
+            PrintDialog Dialog = new PrintDialog();
+            Dialog.Document = this;
+            if (Dialog.ShowDialog() == DialogResult.OK)
+                Print();
+        }
+
+        protected override void OnBeginPrint(PrintEventArgs e)
+        {
+            NextLine = 0;
+            Page = 0;
+            base.OnBeginPrint(e);
+        }
+
+        protected override void OnPrintPage(PrintPageEventArgs e)
+        {
+            base.OnPrintPage(e);
+            using (Font TextFont = new Font("Courier New", 8.25F))
+            using (Font HeadFont = new Font("Courier New", 8.25F, FontStyle.Bold))
+            {
+                float LineHeight = TextFont.GetHeight(e.Graphics);
+                float x = e.MarginBounds.Left;
+                float y = e.MarginBounds.Top;
+
+                Page++;
+                e.Graphics.DrawString(Heading + ", page " + Page, HeadFont, Brushes.Black, x, y);
+                y += 2 * LineHeight;
+                while (NextLine < Lines.Length && y + LineHeight <= e.MarginBounds.Bottom)
+                {
+                    e.Graphics.DrawString(Lines[NextLine++], TextFont, Brushes.Black, x, y);
+                    y += LineHeight;
+                }
+            }
+            e.HasMorePages = NextLine < Lines.Length;
+        }
+    }
+}
