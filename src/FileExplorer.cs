@@ -16,7 +16,9 @@ namespace FileExplorer_TreeView
         {
             foreach (string Drive in Directory.GetLogicalDrives())
             {
-                TreeNode Node = new TreeNode(Drive);
+                // Under Mono the root "/" has empty text, so that FullPath, joined with
+                // backslashes, gives paths such as "\root\Reports" that MONO_IOMAP reads.
+                TreeNode Node = new TreeNode(Drive.TrimEnd('/'));
                 Node.Nodes.Add("");
                 treeView.Nodes.Add(Node);
             }
@@ -27,7 +29,8 @@ namespace FileExplorer_TreeView
             parentNode.Nodes.Clear();
             try
             {
-                DirectoryInfo Folder = new DirectoryInfo(parentNode.FullPath);
+                // the trailing separator lets the empty Mono root read as "/"
+                DirectoryInfo Folder = new DirectoryInfo(parentNode.FullPath + Path.DirectorySeparatorChar);
                 foreach (DirectoryInfo SubFolder in Folder.GetDirectories())
                 {
                     TreeNode Node = new TreeNode(SubFolder.Name);

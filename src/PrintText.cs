@@ -1,6 +1,6 @@
 /*
  * Prints a text under a heading, page after page, on the printer the user picks. Each page starts
- * with the heading and its page number, followed by as many lines of the text as fit.
+ * with the heading, followed by as many lines of the text as fit.
  */
 using System.Drawing;
 using System.Drawing.Printing;
@@ -13,13 +13,11 @@ namespace testcynotix1
         private string[] Lines;
         private string Heading;
         private int NextLine;
-        private int Page;
 
         public void Start(string text, string heading)
         {
             Lines = text.Split('\n');
             Heading = heading;
-            DocumentName = heading;
 
             PrintDialog Dialog = new PrintDialog();
             Dialog.Document = this;
@@ -30,7 +28,6 @@ namespace testcynotix1
         protected override void OnBeginPrint(PrintEventArgs e)
         {
             NextLine = 0;
-            Page = 0;
             base.OnBeginPrint(e);
         }
 
@@ -44,8 +41,7 @@ namespace testcynotix1
                 float x = e.MarginBounds.Left;
                 float y = e.MarginBounds.Top;
 
-                Page++;
-                e.Graphics.DrawString(Heading + ", page " + Page, HeadFont, Brushes.Black, x, y);
+                e.Graphics.DrawString(Heading, HeadFont, Brushes.Black, x, y);
                 y += 2 * LineHeight;
                 while (NextLine < Lines.Length && y + LineHeight <= e.MarginBounds.Bottom)
                 {

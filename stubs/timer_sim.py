@@ -9,7 +9,8 @@ answers WRITE_TO_EEPROM with DATA_WRITTEN_TO_EEPROM and the heartbeat PC_STILL_P
 TIMER_STILL_PRESENT. Its blocks are data: writes change them, and every second the remaining
 period counts down and, at 0, a grease cycle is counted. The EEPROM is the file STATEDIR/eeprom.
 Lines written to the FIFO STATEDIR/control steer it: "set ID HEX" replaces a block, "silent 1"
-makes it fall silent and "silent 0" brings it back.
+makes it fall silent and "silent 0" brings it back, "fault 1" spoils the checksum and "fault 2"
+the echo of its block replies, "fault 0" mends them.
 
 usage: timer_sim.py PTY STATEDIR
 """
@@ -64,6 +65,7 @@ class Timer:
         self.control = os.open(control, os.O_RDWR | os.O_NONBLOCK)
         self.pending = b''
         self.silent = False
+        self.fault = 0
         self.blocks = first_blocks()
         if os.path.exists(self.eeprom):
             with open(self.eeprom) as f:
@@ -80,7 +82,7 @@ class Timer:
             return None
         byte = os.read(self.fd, 1)[0]
         if not self.silent:
-            self.send([byte])
+            self.send([byte ^ 0xFF if self.fault == 2 and byte in READS else byte])
         return byte
 
     def tick(self):
@@ -103,6 +105,8 @@ class Timer:
                 self.blocks[int(words[1])] = bytearray.fromhex(words[2])
             elif words[:1] == ['silent']:
                 self.silent = words[1] == '1'
+            elif words[:1] == ['fault']:
+                self.fault = int(words[1])
 
     def take_block(self, command):
         """A block write: READY_TO_RECEIVE_DATA, then SENDING_DATA_TO_TIMER, the block and its checksum."""
@@ -132,7 +136,7 @@ class Timer:
             self.send([DATA_WRITTEN_TO_EEPROM])
         elif byte in READS:
             data = self.blocks[READS[byte]]
-            self.send([SENDING_DATA_TO_THE_PC] + list(data) + [sum(data) & 0xFF])
+            self.send([SENDING_DATA_TO_THE_PC] + list(data) + [(sum(data) + (self.fault == 1)) & 0xFF])
         elif byte in WRITES:
             self.take_block(byte)
 
