@@ -54,7 +54,7 @@ public class LinkTests
         finally
         {
             Protocol.Instance.CommunicationInProgress -= count;
-            Assert.True(Protocol.Instance.Start(Timer.Port));
+            Assert.True(Timer.Start());
         }
     }
 

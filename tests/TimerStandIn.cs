@@ -36,8 +36,19 @@ public sealed class TimerStandIn : IDisposable
         Run("python3", string.Format("{0}/timer_sim.py {1}/timer {1}", stubs, Dir));
         Until(() => File.Exists(Path.Combine(Dir, "control")), 5000);
         Protocol.Instance.CommunicationInProgress += delegate { };
-        if (!Protocol.Instance.Start(Port))
+        if (!Start())
             throw new InvalidOperationException("the stand-in did not answer");
+    }
+
+    /// <summary>
+    /// Starts Protocol against the stand-in and lets its worker begin, as a user's first click
+    /// comes later: the worker clears requests made before it runs.
+    /// </summary>
+    public bool Start()
+    {
+        bool started = Protocol.Instance.Start(Port);
+        Thread.Sleep(1000);
+        return started;
     }
 
     private void Run(string file, string args)
@@ -118,7 +129,7 @@ public sealed class TimerStandIn : IDisposable
         }
     }
 
-    public static void Click(Form form, string button)
+    public static void Click(Control form, string button)
     {
         All(form).OfType<Button>().First(b => b.Text == button).PerformClick();
     }
