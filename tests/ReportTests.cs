@@ -218,7 +218,7 @@ public class ReportTests
             File.WriteAllText(startOnly, File.ReadAllText(startOnly).Replace("A. Viewer", "B. Viewer"));
             Assert.Contains("Failed to load file: " + Path.GetFileName(startOnly) + " !", click(startOnly));
 
-            TimerStandIn.Call(viewer, "closeToolStripMenuItem_Click", null, EventArgs.Empty);
+            ((ToolStripMenuItem)TimerStandIn.Field(viewer, "closeToolStripMenuItem")).PerformClick();
             Assert.True(viewer.IsDisposed);
         }
         finally
