@@ -349,10 +349,9 @@ namespace testcynotix1
 
                                 if (!worker.CancellationPending)
                                     {Thread.Sleep(MAXHEARTBEAT_FAILURE);
-                                        // The countdown only drops while it is above 9, so 400
-                                        // steps through 390, 380, … 10 and then reaches 0.
-                                        if (CommunicationTimer > 9)
-                                            CommunicationTimer -= MAXHEARTBEAT_FAILURE;
+                                        // The countdown drops by 10 and stops at 0, so 400 steps
+                                        // through 390, 380, … 10 to 0, and 15 through 5 to 0.
+                                        CommunicationTimer = Math.Max(0, CommunicationTimer - MAXHEARTBEAT_FAILURE);
                                     }
                             }
 
@@ -404,8 +403,7 @@ namespace testcynotix1
                                 if (!worker.CancellationPending)
                                     Thread.Sleep(MAXHEARTBEAT_FAILURE);
 
-                                if (CommunicationTimer > 9)
-                                    CommunicationTimer -= MAXHEARTBEAT_FAILURE;
+                                CommunicationTimer = Math.Max(0, CommunicationTimer - MAXHEARTBEAT_FAILURE);
                             }
                         }
                         break;

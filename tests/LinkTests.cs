@@ -78,6 +78,36 @@ public class LinkTests
             p.ResumeCommunication();
         }
     }
+
+    [Fact]
+    public void UpdatesAndHeartbeatsGoOnAfterADelayThatIsNoMultipleOfTen()
+    {
+        Protocol p = Protocol.Instance;
+        bool failed = false;
+        Protocol.CommunicationFailHandler fail = delegate { failed = true; };
+        p.HaltCommunication();
+        p.EraseAutomatedList();
+        p.AddToAutomatedList((byte)BlockList.TYPE.PDDYNAMIC);
+        p.StartAutoUpdate(15);
+        p.CommunicationFailed += fail;
+        try
+        {
+            Timer.Send("set 105 000003e8002100094081");
+            Assert.True(TimerStandIn.Until(() => p.gPDDynamic.RemainingRevolutionCount == 33, 3000));
+            Timer.Send("set 105 000003e8002c00094081");
+            Assert.True(TimerStandIn.Until(() => p.gPDDynamic.RemainingRevolutionCount == 44, 3000));
+
+            p.ResumeCommunication();
+            Timer.Send("silent 1");
+            Assert.True(TimerStandIn.Until(() => failed, 8000));
+        }
+        finally
+        {
+            Timer.Send("silent 0");
+            p.CommunicationFailed -= fail;
+            p.ResumeCommunication();
+        }
+    }
 }
 
 public class ComBlockParaTests
