@@ -474,7 +474,7 @@ namespace testcynotix1
         /// to the modal FormViewReportData, and on OK it verifies and reloads the same file so the
         /// view shows the saved state.
         /// </summary>
-        private void printToolStripMenuItem_Click(object sender, EventArgs e)
+        private void editToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (LastSelectedFileLoadSuccessfully == false) return;
 

@@ -196,7 +196,7 @@ public class ReportTests
             Assert.Contains("A. Viewer", click(full));
             Assert.Contains("Situation at end", box.Text);
 
-            TimerStandIn.Answer(() => TimerStandIn.Call(viewer, "printToolStripMenuItem_Click", null, EventArgs.Empty), edit =>
+            TimerStandIn.Answer(() => TimerStandIn.Call(viewer, "editToolStripMenuItem_Click", null, EventArgs.Empty), edit =>
             {
                 TimerStandIn.All(edit).OfType<TextBox>().Single(t => t.Name == "PumpSerialNumber").Text = "PS-4455";
                 TimerStandIn.Click(edit, "OK");
