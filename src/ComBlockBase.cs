@@ -59,7 +59,7 @@ namespace testcynotix1
         protected void FloatToData(float value, ref byte[] target)
         {
             int exponent = 0;
-            double mantissa = Math.Round((double)value);
+            double mantissa = Math.Round(value);
             while (exponent < 15 && Math.Abs(mantissa / Math.Pow(10, exponent) - value) > Math.Abs(value) * 1e-7
                    && Math.Round(value * Math.Pow(10, exponent + 1)) <= 0xFFFFF)
             {

@@ -136,7 +136,7 @@ namespace testcynotix1
         /// </summary>
         private void tabControl1_Selecting(object sender, TabControlCancelEventArgs e)
         {
-            Console.WriteLine("Tab index ={0:d}", (object)(tabControl1.SelectedIndex));
+            Console.WriteLine("Tab index ={0:d}", tabControl1.SelectedIndex);
             loadParametersToolStripMenuItem.Enabled = true;
             saveParametersToolStripMenuItem.Enabled = true;
         }
@@ -316,8 +316,7 @@ namespace testcynotix1
             Data.TotalPumpOffPeriod = Prot.gDB6.TotalHammerTimeWhilePumpDisabled;
             Data.LongestPumpOffPeriod  = Prot.gDB6.LongestHammerTimeWhilePumpDisabled;
             // Several report fields come from counters with other names, such as TotalEepromWrites
-            // from gDB6.PowerDowns and MPSDelayCounter from NGPErrorCounter; keep these pairings
-            // when renaming.
+            // from gDB6.PowerDowns and MPSDelayCounter from NGPErrorCounter.
             Data.TotalEepromWrites = Prot.gDB6.PowerDowns;
             Data.RTODelayCounter = Prot.gErrorCount.RTOErrorCounter;
             Data.MPSDelayCounter = Prot.gErrorCount.NGPErrorCounter;

@@ -186,9 +186,9 @@ namespace testcynotix1
                 // The timing switch follows the 5-baud sync, so every block exchange after this
                 // line uses the changed timing.
                 Com.ChangeCommunication();   //Change timing
-                // Block 100 is the probe; GetDataBlock returns false both when 100 has no RX entry
-                // in BlockList and when no valid reply arrives.
-                if (GetDataBlock(100))       //try to communicate
+                // The USERID block is the probe; GetDataBlock returns false both when it has no RX
+                // entry in BlockList and when no valid reply arrives.
+                if (GetDataBlock((int)BlockList.TYPE.USERID))       //try to communicate
                 {
                     // DeviceType comes from gUserId, which GetDataBlock fills only for the USERID
                     // block; any other value makes Start return false without reading the rest.
@@ -750,7 +750,7 @@ namespace testcynotix1
                         Com.SendBuffer(buf, Size + 2);
 
                         //Wait for answer
-                        if (Com.ReadXBytesFromBuffer(Size + 3, buf, AUTODELAY * 1))
+                        if (Com.ReadXBytesFromBuffer(Size + 3, buf, AUTODELAY))
                             if (buf[Size + 2] == (byte)COMMANDS.DATA_RECEIVED_CORRECTLY)
                                 bRet = true;
                     }
