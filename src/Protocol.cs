@@ -262,7 +262,7 @@ namespace testcynotix1
 
         /// <summary>
         /// Each loop pass handles one state. Between exchanges a pass sleeps about 10 ms, and
-        /// CommunicationTimer counts down by 10 per pass. intHeartBeatCounter counts consecutive
+        /// CommunicationTimer counts down by 10 per pass. AutoUpdateFailures counts consecutive
         /// AUTO read failures. HeartBeatFailures counts heartbeat failures and keeps its value
         /// across state changes.
         /// </summary>
@@ -272,7 +272,7 @@ namespace testcynotix1
 
             bool bok;
 
-            int intHeartBeatCounter = 0;
+            int AutoUpdateFailures = 0;
             int CommunicationTimer = 0;
             byte[] message = new byte[3];
 
@@ -314,14 +314,14 @@ namespace testcynotix1
                                     // Each call can block for the 10 ms pause plus up to the 800
                                     // ms read timeout of GetDataFromTimer.
                                     bok = GetDataBlock(item);                       //attempt to retrieve block, frozen here until there is an answer or a Timeout
-                                    if (bok) intHeartBeatCounter = 0;               //Failure count goes to 0
-                                        else intHeartBeatCounter++;
+                                    if (bok) AutoUpdateFailures = 0;               //Failure count goes to 0
+                                        else AutoUpdateFailures++;
 
                                     //React to successive comm failures:
-                                    if (intHeartBeatCounter > MAXHEARTBEAT_FAILURE) 
+                                    if (AutoUpdateFailures > MAXHEARTBEAT_FAILURE) 
                                     {
                                         CommunicationFailed();                      //tell the CommunicationFailed event that something is wrong
-                                        intHeartBeatCounter = 0;
+                                        AutoUpdateFailures = 0;
                                     }
 
                                     // Flags are checked after every block, so a halt waits for at
